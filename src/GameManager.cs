@@ -127,9 +127,11 @@ public class GameManager : MonoBehaviour
         if(robotType == RobotTypes.RobotType.Fast)
         {
             Instantiate(fastRobot, robotSpawnPoint.transform.position, Quaternion.identity);
+            PlaySFX(botCreate);
         } else if (robotType == RobotTypes.RobotType.Heavy)
         {
             Instantiate(heavyRobot, robotSpawnPoint.transform.position, Quaternion.identity);
+            PlaySFX(botCreate);
         }
     }
 

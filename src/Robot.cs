@@ -50,6 +50,7 @@ public class Robot : MonoBehaviour
         maxCarry = RobotTypes.carryingValues[robotType];
         damage = RobotTypes.damageValues[robotType];
         moveSpeed = RobotTypes.speedValues[robotType];
+        mineSpeed = RobotTypes.damageSpeedValues[robotType];
         agent = GetComponent<NavMeshAgent>();
         agent.speed = moveSpeed;
     }
@@ -347,6 +348,7 @@ public class Robot : MonoBehaviour
  
     public void MiningDone()
     {
+        doneWithTask = true;
         idle = true;
         movingToBase = false;
         movingToNone = false;

@@ -41,6 +41,7 @@ public class Worm : Enemy {
         Collider[] inRange = Physics.OverlapSphere(detectRange.transform.position, detectRange.radius, layerMask);
         if (inRange.Length != 0) {
             GameObject nearestPlayer = GetClosest(inRange);
+            LookTowards(nearestPlayer);
             animator.SetTrigger("attack");
         }
     }
