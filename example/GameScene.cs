@@ -66,7 +66,7 @@ public static class GameScene
         PlayerController controller = player.AddComponent<PlayerController>();
         controller.moveSpeed = 5;
         controller.scrap = 3;
-        GameObject camera = Make("Camera", player.transform.position + new Vector3(0, 4, -10.7f), tag: "MainCamera");
+        GameObject camera = Make("Camera", player.transform.position + new Vector3(0, 5, -10), tag: "MainCamera");
         camera.AddComponent<Camera>();
         CameraFollow follow = camera.AddComponent<CameraFollow>();
         follow.objToFollow = player;

@@ -28,6 +28,12 @@ public class GameTests
     static T Target<T>() => GameScene.targets.OfType<T>().First();
     static int ItemsAt(Vector3 position) => Physics.OverlapSphere(position, 0.1f, LayerMask.GetMask("Items")).Length;
 
+    static bool Faces(Component enemy, Component target)
+    {
+        Vector3 away = enemy.transform.position - target.transform.position;
+        return Vector3.Distance(enemy.transform.right, new Vector3(away.x, 0, away.z).normalized) < 0.01f;
+    }
+
     static void Play(params string[] lines)
     {
         foreach (string line in lines)
@@ -131,7 +137,7 @@ public class GameTests
     [Fact]
     public void HoldButtonFiresOnceAndOnlyWhenHeldLongEnough()
     {
-        Play("hold BuyFast 0.4");
+        Play("hold BuyFast 0.4", "wait 1");
         Assert.Single(Robots);
         Play("hold BuyFast 3");
         Assert.Equal(2, Robots.Length);
@@ -210,6 +216,7 @@ public class GameTests
         Target<Crab>().hp = 100;
         Play("click Crab", "wait 3");
         Assert.Equal(2, Robots[0].hp);
+        Assert.True(Faces(Target<Crab>(), Robots[0]));
         Play("wait 5");
         Assert.Empty(Robots);
     }
@@ -218,10 +225,8 @@ public class GameTests
     public void WormTurnsToThePlayerAndAttacks()
     {
         Play("key D 1.4", "key W 0.6");
-        Worm worm = Target<Worm>();
-        Vector3 away = worm.transform.position - Player.transform.position;
-        Assert.True(Vector3.Distance(worm.transform.right, new Vector3(away.x, 0, away.z).normalized) < 0.01f);
-        Assert.Equal("attack", worm.GetComponent<Animator>().state);
+        Assert.True(Faces(Target<Worm>(), Player));
+        Assert.Equal("attack", Target<Worm>().GetComponent<Animator>().state);
     }
 
     [Fact]
@@ -229,7 +234,7 @@ public class GameTests
     {
         Transform camera = GameObject.Find("Camera").transform;
         Play("wait 10");
-        Assert.Equal(11.42f, Vector3.Distance(camera.position, Player.transform.position), 2);
+        Assert.Equal(11.18f, Vector3.Distance(camera.position, Player.transform.position), 2);
         Assert.Equal(new Vector3(20.5f, 30.05f, 0).ToString(), camera.eulerAngles.ToString());
     }
 
