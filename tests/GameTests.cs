@@ -178,10 +178,11 @@ public class GameTests
     [Fact]
     public void MiningBreaksThePileDropsScrapAndFreesTheRobot()
     {
-        Play("click ScrapPile1", "wait 6");
+        Play("click ScrapPile1", "wait 2.2", "hold BuyHeavy 0.6", "click ScrapPile1", "wait 3");
         Assert.True(Target<Scrap>().gameObject.destroyed);
         Assert.Equal(2, ItemsAt(Target<Scrap>().transform.position));
-        Assert.True(Robots[0].idle && Robots[0].doneWithTask && !Robots[0].doingTask);
+        Assert.True(Robots[0].doneWithTask);
+        Assert.All(Robots, r => Assert.True(r.idle && !r.doingTask && !r.movingToTask));
     }
 
     [Fact]
