@@ -186,6 +186,10 @@ public static class GameScene
         {
             return $"not a number of seconds: {line}\n";
         }
+        if (target == null && words[0] is "click" or "rclick" or "hold" or "button")
+        {
+            return $"unknown name: {name}\n";
+        }
         switch (words[0])
         {
             case "wait":
@@ -202,10 +206,6 @@ public static class GameScene
                 return "";
             case "click":
             case "rclick":
-                if (target == null)
-                {
-                    return $"unknown name: {name}\n";
-                }
                 Input.mousePosition = Camera.main.WorldToScreenPoint(target.transform.position);
                 if (Input.mousePosition.z <= 0)
                 {
@@ -217,20 +217,12 @@ public static class GameScene
                 Input.keys.Remove(key);
                 return "";
             case "hold":
-                if (target?.GetComponent<HoldButton>() == null)
-                {
-                    return $"unknown hold button: {name}\n";
-                }
-                target.GetComponent<HoldButton>().OnPointerDown(new PointerEventData());
+                target.GetComponent<HoldButton>()?.OnPointerDown(new PointerEventData());
                 Engine.Run(seconds);
-                target.GetComponent<HoldButton>().OnPointerUp(new PointerEventData());
+                target.GetComponent<HoldButton>()?.OnPointerUp(new PointerEventData());
                 return "";
             case "button":
-                if (target?.GetComponent<Button>() == null)
-                {
-                    return $"unknown button: {name}\n";
-                }
-                target.GetComponent<Button>().onClick.Invoke();
+                target.GetComponent<Button>()?.onClick.Invoke();
                 Engine.Frame();
                 return "";
             case "show":
