@@ -386,7 +386,7 @@ namespace UnityEngine
 
         internal static void Step(Routine routine)
         {
-            if (routine.owner.gameObject.Dead || Time.time < routine.at)
+            if (Time.time < routine.at)
             {
                 return;
             }
