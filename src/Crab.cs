@@ -38,6 +38,8 @@ public class Crab : Enemy
             }
 
             animator.SetBool("die", true);
+            enabled = false;
+            return;
         }
         Collider[] cols = Physics.OverlapSphere(detectRange.transform.position, detectRange.radius, layerMask);
         if (cols.Length != 0)

@@ -265,6 +265,10 @@ public class Robot : MonoBehaviour
     {
         movingToTask = false;
         movingToNone = false;
+        foreach (Enemy enemy in FindObjectsByType<Enemy>(FindObjectsSortMode.None))
+        {
+            enemy.omwRobots.Remove(this);
+        }
 
         if (gameObject.CompareTag("Scrap"))
         {

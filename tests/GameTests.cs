@@ -163,6 +163,10 @@ public class GameTests
         Assert.All(Robots, r => Assert.True(r.movingToTask));
         Play("key Q", "wait 2");
         Assert.All(Robots, r => Assert.True(r.idle && !r.movingToTask && Vector3.Distance(r.transform.position, Player.transform.position) < 1.2f));
+        Play("rclick Crab");
+        Target<Scrap>().hp = 0;
+        Play("wait 0.1");
+        Assert.All(Robots, r => Assert.True(r.movingToTask));
     }
 
     [Fact]
@@ -201,7 +205,14 @@ public class GameTests
     [Fact]
     public void RobotsKillTheCrabAndTheWorm()
     {
-        Play("click Crab", "wait 6");
+        Play("click Crab");
+        while (!float.IsInfinity(Target<Crab>().hp))
+        {
+            Engine.Frame();
+        }
+        Vector3 facing = Target<Crab>().transform.right;
+        Play("wait 6");
+        Assert.Equal(facing, Target<Crab>().transform.right);
         Assert.False(Target<Crab>().gameObject.activeSelf);
         Assert.Equal(1, Manager.score);
         Assert.Equal(3, ItemsAt(Target<Crab>().transform.position));
