@@ -165,12 +165,12 @@ public class Robot : MonoBehaviour
         }
 
         RobotTypes.RobotType upgradeType = (RobotTypes.RobotType)System.Enum.Parse(typeof(RobotTypes.RobotType), robotTypeStr);
-        List<Robot> camrobots = new List<Robot>();
+        List<Robot> robotsToUpgrade = new List<Robot>();
         foreach (Robot r in FindObjectsByType<Robot>(FindObjectsSortMode.None))
         {
             if (r.robotType == upgradeType)
             {
-                camrobots.Add(r);
+                robotsToUpgrade.Add(r);
             }
         }
 
@@ -181,7 +181,7 @@ public class Robot : MonoBehaviour
         RobotTypes.damageSpeedValues[upgradeType] += RobotTypes.damageSpeedUpgrade[upgradeType];
         RobotTypes.carryingValues[upgradeType] += RobotTypes.carryingUpgrade[upgradeType];
 
-        foreach (Robot r in camrobots)
+        foreach (Robot r in robotsToUpgrade)
         {
             r.moveSpeed = RobotTypes.speedValues[r.robotType];
             r.damage = RobotTypes.damageValues[r.robotType];
