@@ -63,17 +63,17 @@ public class Crab : Enemy
     GameObject GetClosest(Collider[] cols)
     {
         float dis = float.PositiveInfinity;
-        GameObject closestCol = null;
+        GameObject closestObj = null;
         foreach (Collider col in cols)
         {
             float newDis = Vector3.Distance(transform.position, col.transform.position);
             if (newDis < dis)
             {
                 dis = newDis;
-                closestCol = col.gameObject;
+                closestObj = col.gameObject;
             }
         }
 
-        return closestCol;
+        return closestObj;
     }
 }
